@@ -16,7 +16,7 @@ namespace NumericalData.Reflection
     public class AnswersReflection
     {
         /// <summary>
-        /// Собрать словарь [<see cref="SkipMarshalOnStatistics.WorkName"/>, своство]
+        /// Собрать словарь [<see cref="PropertyAnalysisWorkName.AnalysisName"/>, своство]
         /// для класса, отнаследованного от класса <see cref="BaseAnswer"/>.
         /// </summary>
         /// <param name="ans">Произвольный класс, отнаследованный от класса <see cref="BaseAnswer"/>.</param>
@@ -56,19 +56,19 @@ namespace NumericalData.Reflection
         }
 
         /// <summary>
-        /// Исполняет свойства в список string, который интерпретирует значения <see cref="SkipMarshalOnStatistics.WorkName"/>
+        /// Исполняет свойства в список string, который интерпретирует значения <see cref="PropertyAnalysisWorkName.AnalysisName"/>
         /// </summary>
         /// <param name="properties">Дин. свойства.</param>
         /// <returns>Имена для отображения</returns>
         public static string[] ExecutePropertiesWorkNames(PropertyInfo[] properties)
         {
             var atts = ArrayModule.Map<PropertyInfo, object[]>(
-                FuncConvert.ToFSharpFunc<PropertyInfo, object[]>(a => a.GetCustomAttributes(typeof (SkipMarshalOnStatistics), false)),
+                FuncConvert.ToFSharpFunc<PropertyInfo, object[]>(a => a.GetCustomAttributes(typeof (PropertyAnalysisWorkName), false)),
                 properties);
             // Each property passed in must carry the attribute; with none, a[0] throws an index
             // exception.
             return ArrayModule.Map<object[], string>(
-                FuncConvert.ToFSharpFunc<object[], string>(a => ((SkipMarshalOnStatistics)a[0]).WorkName),
+                FuncConvert.ToFSharpFunc<object[], string>(a => ((PropertyAnalysisWorkName)a[0]).AnalysisName),
                 atts);
         }
     }

@@ -26,5 +26,13 @@ namespace NumericalData.Reflection
             // only the first is used.
             return methWorkName.Length == 0 ? "Unnamed Method" : methWorkName[0];
         }
+
+        /// <summary>
+        /// Является ли обьект экземпляром типа (или его наследника).
+        /// </summary>
+        public static bool IsTypeOf(Type type, object obj)
+        {
+            return type.IsInstanceOfType(obj);
+        }
     }
 }

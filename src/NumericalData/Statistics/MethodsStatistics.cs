@@ -41,9 +41,9 @@ namespace NumericalData.Statistics
                     // The helper returns sums, so dividing by the count gives the average, e.g.
                     // sum 30 over 3 systems gives 10.
                     points[j].Add(new Point(dimention, avgArray[j] / count));
-                    // The square root of the summed squares over the count is the deviation, e.g.
-                    // 12 over 3 gives 2.
-                    skPoints[j].Add(new Point(dimention, Math.Sqrt(skArray[j] / count)));
+                    // The deviation is the root of the mean square less the squared average, e.g.
+                    // values 1, 3 give sqrt(5 - 4) = 1; rounding below 0 counts as 0.
+                    skPoints[j].Add(new Point(dimention, Math.Sqrt(Math.Max(0.0, skArray[j] / count - Math.Pow(avgArray[j] / count, 2.0)))));
                 }
             }
 

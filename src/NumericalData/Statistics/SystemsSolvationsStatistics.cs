@@ -60,17 +60,17 @@ namespace NumericalData.Statistics
                     {
                         var asyncBuilder = ExtraTopLevelOperators.DefaultAsyncBuilder;
                         return
-                            FSharpAsync.TryCancelled(
-                                asyncBuilder.Delay(FuncConvert.ToFSharpFunc<Unit, FSharpAsync<StatisticsContainer[]>>((unit) =>
+                                asyncBuilder.Bind(FSharpAsync.SwitchToThreadPool(), FuncConvert.ToFSharpFunc<Unit, FSharpAsync<StatisticsContainer[]>>((unit) =>
                                                        {
-                                                           // All the work runs synchronously inside one delayed
-                                                           // step.
+                                                           // All the work runs on a thread-pool thread, so the
+                                                           // start returns at once.
                                                            StatisticsContainer[] result =
                                                                GetStatisticsForFunctions(minDimention, maxDimention, amountOfSystemsPerDimention,
                                                                    accuracy, maxIterations, startVectorIsZero,
                                                                    intermediateWatcher, refresher, meths);
-                                                           return asyncBuilder.Return(result);
-                                                       })), asyncC);
+                                                           // A cancel made while it ran is noticed here.
+                                                           return new SolvationWorkflow.AsyncYieldContinuation(asyncBuilder).Invoke(result);
+                                                       }));
                     });
 
             CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
@@ -96,9 +96,7 @@ namespace NumericalData.Statistics
         {
             /// 1. Объявления функции решения СЛАУ и матриц.
             FSharpFunc<SLAE, FSharpFunc<double, FSharpFunc<bool, FSharpFunc<int, FSharpFunc<TraceableIterationMethod, DiagnosticsAnswer>>>>> solvationMethod =
-                FuncConvert.FromFunc<SLAE, double, bool, int, TraceableIterationMethod, DiagnosticsAnswer>(
-                    (slae, accuracy2, useFirstVectorAsStart, maxIterations2, meth) =>
-                    meth.TraceableIterate(slae, accuracy2, useFirstVectorAsStart, maxIterations2));
+                new SolvationWorkflow.TimedSolveInvoker();
 
             // One list per method and per size; a max below min gives zero sizes and empty lists.
             List<List<DiagnosticsAnswer>>[] answers = methods.Select(

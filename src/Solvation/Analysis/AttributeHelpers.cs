@@ -26,7 +26,7 @@ namespace Solvation.Analysis
       public override string Invoke(object attr)
       {
         // Throws if the attribute is not a SolvationMethodAnalysisWorkName.
-        return LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<SolvationMethodAnalysisWorkName>(attr).AnalysisName;
+        return LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<SolvationMethodAnalysisWorkName>(attr).WorkName;
       }
     }
 

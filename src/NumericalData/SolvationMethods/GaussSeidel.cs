@@ -1,0 +1,31 @@
+using System;
+using NumericalData.Attributes;
+using NumericalData.SolvationMethods.Async;
+using NumericalData.Systems;
+
+namespace NumericalData.SolvationMethods
+{
+    /// <summary>
+    /// Метод Гаусса-Зейделя: уже пересчитанные компоненты сразу идут в ход.
+    /// </summary>
+    [Serializable]
+    [SolvationMethodAnalysisWorkName("Gauss-Seidel")]
+    public class GaussSeidel : TraceableIterationMethod, IAsyncSolvable<DiagnosticsAnswer>
+    {
+        protected override Vector Step(SLAE slae, Vector x)
+        {
+            SquareMatrix a = slae.Matrix;
+            Vector next = new Vector((double[])x.elements.Clone());
+            for (int i = 0; i < x.Size; i++)
+            {
+                double sum = slae.InitialVector[i];
+                for (int j = 0; j < x.Size; j++)
+                {
+                    if (j != i) sum -= a[i, j] * next[j];
+                }
+                next[i] = sum / a[i, i];
+            }
+            return next;
+        }
+    }
+}
