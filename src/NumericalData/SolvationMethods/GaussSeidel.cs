@@ -15,7 +15,7 @@ namespace NumericalData.SolvationMethods
         protected override Vector Step(SLAE slae, Vector x)
         {
             SquareMatrix a = slae.Matrix;
-            Vector next = new Vector((double[])x.elements.Clone());
+            double[] next = (double[])x.elements.Clone();
             for (int i = 0; i < x.Size; i++)
             {
                 double sum = slae.InitialVector[i];
@@ -25,7 +25,7 @@ namespace NumericalData.SolvationMethods
                 }
                 next[i] = sum / a[i, i];
             }
-            return next;
+            return new Vector(next);
         }
     }
 }

@@ -15,11 +15,6 @@ namespace NumericalData.Systems
             this.elements = elements;
         }
 
-        public int Size
-        {
-            get { return elements.GetLength(0); }
-        }
-
         public double this[int row, int column]
         {
             get { return elements[row, column]; }

@@ -23,7 +23,6 @@ namespace NumericalData.Systems
         public double this[int index]
         {
             get { return elements[index]; }
-            set { elements[index] = value; }
         }
 
         /// <summary>
