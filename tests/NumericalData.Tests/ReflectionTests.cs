@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using NumericalData.Attributes;
 using NumericalData.Reflection;
 using NumericalData.SolvationMethods;
-using NumericalData.SolvationMethods.Async;
 using NumericalData.Systems;
 using Xunit;
 
