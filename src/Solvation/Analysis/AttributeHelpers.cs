@@ -112,8 +112,8 @@ namespace Solvation.Analysis
       public override string Invoke(PropertyInfo prop)
       {
         var value = prop.GetValue((object)this.ans, null);
-        // Throws if the property value is null.
-        return value.ToString();
+        // A null value, such as an unset string, is shown as an empty string.
+        return value == null ? "" : value.ToString();
       }
     }
 
