@@ -52,9 +52,8 @@ namespace NumericalData.Statistics
             // An unknown name yields two empty point sets instead of an error.
             if (tuple == null) return new Tuple<Points, Points>(new Points(), new Points());
 
-            FSharpOption<Tuple<string, Points, Points>> x = tuple;
-            var sk = x.Value.Item3;
-            var ans = x.Value.Item2;
+            var sk = tuple.Value.Item3;
+            var ans = tuple.Value.Item2;
             // The order is swapped relative to the stored tuple: averages first, then deviations.
             return new Tuple<Points, Points>(ans, sk);
         }

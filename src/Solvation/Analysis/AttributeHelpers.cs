@@ -111,7 +111,7 @@ namespace Solvation.Analysis
       
       public override string Invoke(PropertyInfo prop)
       {
-        var value = prop.GetValue((object)this.ans, null);
+        var value = prop.GetValue(this.ans, null);
         // A null value, such as an unset string, is shown as an empty string.
         return value == null ? "" : value.ToString();
       }

@@ -127,22 +127,9 @@ namespace Solvation.Analysis
                 this.refresher = refresher;
             }
 
-            /// <summary>
-            /// Fields are read into locals first, so the call sees a single snapshot of the
-            /// request.
-            /// </summary>
-            internal StatisticsContainer[] Invoke(TraceableIterationMethod[] arg)
+            internal StatisticsContainer[] Invoke(TraceableIterationMethod[] methods)
             {
-                int minDim = this.minDimention;
-                int maxDim = this.maxDimention;
-                int systemsPerDim = this.amountOfSystemsPerDimention;
-                double accur = this.accuracy;
-                int iterations = this.maxIterations;
-                bool zeroStart = this.startVectorIsZero;
-                Action<int, int, object> watcher = this.intermediateWatcher;
-                object refresh = this.refresher;
-                TraceableIterationMethod[] methods = arg;
-                return SystemsSolvationsStatistics.GetStatisticsForFunctions(minDim, maxDim, systemsPerDim, accur, iterations, zeroStart, watcher, refresh, methods);
+                return SystemsSolvationsStatistics.GetStatisticsForFunctions(this.minDimention, this.maxDimention, this.amountOfSystemsPerDimention, this.accuracy, this.maxIterations, this.startVectorIsZero, this.intermediateWatcher, this.refresher, methods);
             }
         }
 
@@ -226,16 +213,12 @@ namespace Solvation.Analysis
                 // A new StatisticsRequest is built on every call, so each run uses the parameter
                 // values held when Invoke is called.
                 Func<TraceableIterationMethod[], StatisticsContainer[]> getStatistics = new Func<TraceableIterationMethod[], StatisticsContainer[]>(new StatisticsRequest(this.minDimention, this.maxDimention, this.amountOfSystemsPerDimention, this.accuracy, this.maxIterations, this.startVectorIsZero, this.intermediateWatcher, this.refresher).Invoke);
-                TraceableIterationMethod[] arguments = methods;
                 // Begin and end must share the same delegate instance, because EndInvoke has to be
                 // called on the delegate that started the call.
-                Func<TraceableIterationMethod[], StatisticsContainer[]> beginTarget = getStatistics;
-                BeginInvokeAdapter beginAction = new BeginInvokeAdapter(beginTarget);
-                Func<TraceableIterationMethod[], StatisticsContainer[]> endTarget = getStatistics;
                 // FromBeginEnd is given no cancel action, so cancelling the workflow does not
                 // interrupt a delegate call that is already running. The computation keeps going
                 // until GetStatisticsForFunctions returns.
-                return FSharpAsync.FromBeginEnd<TraceableIterationMethod[], StatisticsContainer[]>(arguments, beginAction, new EndInvokeAdapter(endTarget), null);
+                return FSharpAsync.FromBeginEnd<TraceableIterationMethod[], StatisticsContainer[]>(methods, new BeginInvokeAdapter(getStatistics), new EndInvokeAdapter(getStatistics), null);
             }
         }
 
@@ -272,12 +255,11 @@ namespace Solvation.Analysis
 
             public override FSharpAsync<StatisticsContainer[]> Invoke(StatisticsContainer[] statistics)
             {
-                StatisticsContainer[] result = statistics;
                 // Binding through Sleep(0) adds a step in the async workflow before the result is
                 // returned, and F# Async.Sleep checks for cancellation there. A request cancelled
                 // while the solve was running can therefore still end in the cancellation callback
                 // rather than the success callback.
-                return this.Builder.Bind<Unit, StatisticsContainer[]>(FSharpAsync.Sleep(0), new AsyncReturnContinuation(this.Builder, result));
+                return this.Builder.Bind<Unit, StatisticsContainer[]>(FSharpAsync.Sleep(0), new AsyncReturnContinuation(this.Builder, statistics));
             }
         }
 
@@ -324,9 +306,8 @@ namespace Solvation.Analysis
                 DiagnosticsAnswer result;
                 try
                 {
-                    DiagnosticsAnswer diagnosticsAnswer = solvMeth.TraceSolve(sys, accur, startVectorIsZero, maxIterations);
+                    result = solvMeth.TraceSolve(sys, accur, startVectorIsZero, maxIterations);
                     stopwatch.Stop();
-                    result = diagnosticsAnswer;
                 }
                 catch (Exception)
                 {

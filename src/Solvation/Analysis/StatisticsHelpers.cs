@@ -28,8 +28,7 @@ namespace Solvation.Analysis
       
       public override bool Invoke(Tuple<string, Points, Points> tupledArg)
       {
-        string item = tupledArg.Item1;
-        return string.Equals(this.name, item);
+        return string.Equals(this.name, tupledArg.Item1);
       }
     }
 
@@ -105,13 +104,13 @@ namespace Solvation.Analysis
             // The property value goes through ToString and double.TryParse, so any type whose text
             // parses as a number counts. A null property value throws here rather than being
             // reported as inconvertible.
-            this.patternInput = new Tuple<bool, double>(double.TryParse(this.property.GetValue((object)this.answers[this.iterIndex], (object[])null).ToString(), out value), value);
+            this.patternInput = new Tuple<bool, double>(double.TryParse(this.property.GetValue(this.answers[this.iterIndex], null).ToString(), out value), value);
             this.propertyValue = this.patternInput.Item2;
             this.parsed = this.patternInput.Item1;
             // Any value that does not parse stops the whole row with
             // StatisticsAnswerHasInconvertibleProperties, so no partial row ever reaches the sums.
             if (!this.parsed)
-              Operators.Raise<Unit>((Exception)new StatisticsAnswerHasInconvertibleProperties());
+              Operators.Raise<Unit>(new StatisticsAnswerHasInconvertibleProperties());
             this.pc = 2;
             this.current = this.propertyValue;
             return 1;
@@ -149,7 +148,7 @@ namespace Solvation.Analysis
           {
             // Non-Exception throws arrive wrapped; the inner object is unwrapped so the original
             // value is what gets rethrown.
-            object obj = ex is RuntimeWrappedException ? ((RuntimeWrappedException)ex).WrappedException : (object)ex;
+            object obj = ex is RuntimeWrappedException ? ((RuntimeWrappedException)ex).WrappedException : ex;
             exception = (Exception)obj;
           }
         }
@@ -247,12 +246,10 @@ namespace Solvation.Analysis
           // Each row is read into an array first, so a parse failure throws before either sum for
           // that row changes.
           double[] propValues = SeqModule.ToArray<double>(new PropertyValueSequence<T>(answers, properties, iterIndex, null, 0.0, false, null, null, 0, 0.0));
-          double[] avg = ArrayModule.MapIndexed<double, double>(new AddPropertyValue(propValues), avgVals);
-          double[] disp = ArrayModule.MapIndexed<double, double>(new AddSquaredPropertyValue(propValues), dispVals);
-          iterIndex = iterIndex + 1;
           // New arrays replace the old ones on every row; the arrays passed in are never written.
-          dispVals = disp;
-          avgVals = avg;
+          avgVals = ArrayModule.MapIndexed<double, double>(new AddPropertyValue(propValues), avgVals);
+          dispVals = ArrayModule.MapIndexed<double, double>(new AddSquaredPropertyValue(propValues), dispVals);
+          iterIndex = iterIndex + 1;
         }
         return new Tuple<double[], double[]>(avgVals, dispVals);
       }
@@ -333,7 +330,7 @@ namespace Solvation.Analysis
           }
           catch (Exception ex)
           {
-            object obj = ex is RuntimeWrappedException ? ((RuntimeWrappedException)ex).WrappedException : (object)ex;
+            object obj = ex is RuntimeWrappedException ? ((RuntimeWrappedException)ex).WrappedException : ex;
             exception = (Exception)obj;
           }
         }
@@ -439,7 +436,7 @@ namespace Solvation.Analysis
           }
           catch (Exception ex)
           {
-            object obj = ex is RuntimeWrappedException ? ((RuntimeWrappedException)ex).WrappedException : (object)ex;
+            object obj = ex is RuntimeWrappedException ? ((RuntimeWrappedException)ex).WrappedException : ex;
             exception = (Exception)obj;
           }
         }
