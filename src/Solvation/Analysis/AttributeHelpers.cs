@@ -148,8 +148,8 @@ namespace Solvation.Analysis
         {
           var infoAttrs = prop.GetCustomAttributes(false);
           // Only the presence of the attribute matters here, not where in the array it is.
-          var workName = ArrayModule.TryFindIndex<object>(new AttributeTypeMatcher(typeof(PropertyAnalysisWorkName)), infoAttrs);
-          return workName != null;
+          var attributeIndex = ArrayModule.TryFindIndex<object>(new AttributeTypeMatcher(typeof(PropertyAnalysisWorkName)), infoAttrs);
+          return attributeIndex != null;
         }
         return false;
       }
@@ -194,15 +194,15 @@ namespace Solvation.Analysis
       public override string Invoke(object[] infoAttrs)
       {
         // The first PropertyAnalysisWorkName attribute wins if several are present.
-        var workName = ArrayModule.TryFind<object>(new PropertyAttributeTypeMatcher(typeof(PropertyAnalysisWorkName)), infoAttrs);
-        if (workName == null)
+        var attribute = ArrayModule.TryFind<object>(new PropertyAttributeTypeMatcher(typeof(PropertyAnalysisWorkName)), infoAttrs);
+        if (attribute == null)
         {
           // Properties without the attribute get an empty name instead of failing.
           return "";
         }
         else
         {
-          return LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<PropertyAnalysisWorkName>(workName.Value).AnalysisName;
+          return LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<PropertyAnalysisWorkName>(attribute.Value).AnalysisName;
         }
       }
     }

@@ -25,9 +25,9 @@ namespace Solvation.Analysis
             {
             }
 
-            public override SquareMatrix Invoke(int arg00, double arg10)
+            public override SquareMatrix Invoke(int size, double startXi)
             {
-                return MatrixGenerators<SquareMatrix>.GenerateMatrixWithDiagonalDominance(arg00, arg10);
+                return MatrixGenerators<SquareMatrix>.GenerateMatrixWithDiagonalDominance(size, startXi);
             }
         }
 
@@ -139,11 +139,11 @@ namespace Solvation.Analysis
         internal class BeginInvokeAdapter : FSharpFunc<Tuple<TraceableIterationMethod[], AsyncCallback, object>, IAsyncResult>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Func<TraceableIterationMethod[], StatisticsContainer[]> objectArg;
+            public Func<TraceableIterationMethod[], StatisticsContainer[]> getStatistics;
 
-            internal BeginInvokeAdapter(Func<TraceableIterationMethod[], StatisticsContainer[]> objectArg)
+            internal BeginInvokeAdapter(Func<TraceableIterationMethod[], StatisticsContainer[]> getStatistics)
             {
-                this.objectArg = objectArg;
+                this.getStatistics = getStatistics;
             }
 
             public override IAsyncResult Invoke(Tuple<TraceableIterationMethod[], AsyncCallback, object> tupledArg)
@@ -152,25 +152,25 @@ namespace Solvation.Analysis
                 AsyncCallback callback = tupledArg.Item2;
                 object state = tupledArg.Item3;
                 // Delegate BeginInvoke runs the statistics computation on a thread-pool thread.
-                return this.objectArg.BeginInvoke(methods, callback, state);
+                return this.getStatistics.BeginInvoke(methods, callback, state);
             }
         }
 
         internal class EndInvokeAdapter : FSharpFunc<IAsyncResult, StatisticsContainer[]>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Func<TraceableIterationMethod[], StatisticsContainer[]> objectArg;
+            public Func<TraceableIterationMethod[], StatisticsContainer[]> getStatistics;
 
-            internal EndInvokeAdapter(Func<TraceableIterationMethod[], StatisticsContainer[]> objectArg)
+            internal EndInvokeAdapter(Func<TraceableIterationMethod[], StatisticsContainer[]> getStatistics)
             {
-                this.objectArg = objectArg;
+                this.getStatistics = getStatistics;
             }
 
-            public override StatisticsContainer[] Invoke(IAsyncResult arg00)
+            public override StatisticsContainer[] Invoke(IAsyncResult asyncResult)
             {
                 // EndInvoke blocks until the computation finishes and rethrows any exception it
                 // raised. That exception then reaches the failure callback.
-                return this.objectArg.EndInvoke(arg00);
+                return this.getStatistics.EndInvoke(asyncResult);
             }
         }
 
@@ -282,7 +282,7 @@ namespace Solvation.Analysis
                 this.Builder = builder;
             }
 
-            public override FSharpAsync<StatisticsContainer[]> Invoke(Unit unitVar)
+            public override FSharpAsync<StatisticsContainer[]> Invoke(Unit unit)
             {
                 return this.Builder.Bind<StatisticsContainer[], StatisticsContainer[]>(this.asyncGetStats.Invoke(this.methods), new AsyncYieldContinuation(this.Builder));
             }

@@ -51,13 +51,13 @@ namespace Solvation.Analysis
       
       public bool parsed;
       
-      public Tuple<bool, double> patternInput;
+      public Tuple<bool, double> parseResult;
       
       public IEnumerator<PropertyInfo> enumerator;
       public int pc;
       public double current;
       
-      public PropertyValueSequence(List<T> answers, PropertyInfo[] properties, int iterIndex, PropertyInfo property, double propertyValue, bool parsed, Tuple<bool, double> patternInput, IEnumerator<PropertyInfo> enumerator, int pc, double current)
+      public PropertyValueSequence(List<T> answers, PropertyInfo[] properties, int iterIndex, PropertyInfo property, double propertyValue, bool parsed, Tuple<bool, double> parseResult, IEnumerator<PropertyInfo> enumerator, int pc, double current)
       {
         this.answers = answers;
         this.properties = properties;
@@ -65,7 +65,7 @@ namespace Solvation.Analysis
         this.property = property;
         this.propertyValue = propertyValue;
         this.parsed = parsed;
-        this.patternInput = patternInput;
+        this.parseResult = parseResult;
         this.enumerator = enumerator;
         this.pc = pc;
         this.current = current;
@@ -87,7 +87,7 @@ namespace Solvation.Analysis
           {
             this.parsed = false;
             this.propertyValue = 0.0;
-            this.patternInput = null;
+            this.parseResult = null;
             this.property = null;
           }
           else
@@ -104,9 +104,9 @@ namespace Solvation.Analysis
             // The property value goes through ToString and double.TryParse, so any type whose text
             // parses as a number counts. A null property value throws here rather than being
             // reported as inconvertible.
-            this.patternInput = new Tuple<bool, double>(double.TryParse(this.property.GetValue(this.answers[this.iterIndex], null).ToString(), out value), value);
-            this.propertyValue = this.patternInput.Item2;
-            this.parsed = this.patternInput.Item1;
+            this.parseResult = new Tuple<bool, double>(double.TryParse(this.property.GetValue(this.answers[this.iterIndex], null).ToString(), out value), value);
+            this.propertyValue = this.parseResult.Item2;
+            this.parsed = this.parseResult.Item1;
             // Any value that does not parse stops the whole row with
             // StatisticsAnswerHasInconvertibleProperties, so no partial row ever reaches the sums.
             if (!this.parsed)
@@ -197,9 +197,9 @@ namespace Solvation.Analysis
         this.propValues = propValues;
       }
       
-      public override double Invoke(int propIndex, double value)
+      public override double Invoke(int propIndex, double sum)
       {
-        return value + this.propValues[propIndex];
+        return sum + this.propValues[propIndex];
       }
     }
 
@@ -216,9 +216,9 @@ namespace Solvation.Analysis
         this.propValues = propValues;
       }
       
-      public override double Invoke(int propIndex, double value)
+      public override double Invoke(int propIndex, double sum)
       {
-        return value + Math.Pow(this.propValues[propIndex], 2.0);
+        return sum + Math.Pow(this.propValues[propIndex], 2.0);
       }
     }
 
